@@ -14,6 +14,15 @@ public enum AlertStates
     Danger
 }
 
+/// <summary>
+/// How long one alert stage lasts before NPCManager's pace scales it.
+/// </summary>
+[System.Serializable]
+public struct AlertStruct
+{
+    public float lastSecs;
+}
+
 public class NPCManager : MonoSingleton<NPCManager>
 {
     [SerializeField] private AlertStruct[] alerts;

@@ -88,9 +88,10 @@ public class ResultMenuController : MonoBehaviour
         string targetScene = "StartMenu";
         if (LevelManager.Instance != null && !string.IsNullOrEmpty(LevelManager.Instance.MainSceneName))
             targetScene = LevelManager.Instance.MainSceneName;
+        // Time is restored before leaving, so the next level does not start frozen.
+        Time.timeScale = 1f;
         if (ScreenEffectManager.Instance != null)
         {
-            // Time.timeScale stays 0 here and is not restored before the scene load.
             ScreenEffectManager.Instance.FadeOut(0.6f, () =>
             {
                 SceneManager.LoadScene(targetScene);

@@ -13,6 +13,8 @@ public class StartMenuController : MonoBehaviour
     void Start()
     {
         ShowMain();
+        // Lifts the black screen that a Return button's fade-out leaves.
+        if (ScreenEffectManager.Instance != null) ScreenEffectManager.Instance.FadeIn();
     }
 
     public void ShowMain()

@@ -128,6 +128,8 @@ public class StopMenuController : MonoBehaviour
         if (settingsPanel != null) settingsPanel.SetActive(false);
         // Unlike the result menu, an empty MainSceneName is passed through here unchanged.
         string targetScene = LevelManager.Instance != null ? LevelManager.Instance.MainSceneName : "StartMenu";
+        AudioManager.Instance.StopMusic();
+        AudioManager.Instance.PlayMusic("主菜单BGM", true);
         if (ScreenEffectManager.Instance != null)
         {
             ScreenEffectManager.Instance.FadeOut(0.6f, () =>
@@ -143,9 +145,6 @@ public class StopMenuController : MonoBehaviour
             SceneManager.LoadScene(targetScene);
             if (LevelManager.Instance != null)
                 LevelManager.Instance.ResetValues();
-            // Music is switched only on the path without a fade.
-            AudioManager.Instance.StopMusic();
-            AudioManager.Instance.PlayMusic("主菜单BGM", true);
         }
     }
 

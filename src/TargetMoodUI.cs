@@ -7,9 +7,9 @@ public class TargetMoodUI : MonoBehaviour
     [SerializeField] private string format = "{0}";
 
     /// <summary>
-    /// Starts at the enum's default value, so setting that mood first leaves the text unchanged.
+    /// Starts empty so the first mood is always written.
     /// </summary>
-    private FaceMood lastDisplayed;
+    private FaceMood? lastDisplayed;
 
     public void SetTargetMood(FaceMood mood)
     {
