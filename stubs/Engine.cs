@@ -49,6 +49,8 @@ namespace UnityEngine
             if (SceneManager.LoadPending()) FlushDestroyed();
 
             MonoBehaviour[] live = behaviours.ToArray();
+            // Routines started in this frame's Start or Update resume in the next frame.
+            Coroutine[] resumable = running.ToArray();
             foreach (MonoBehaviour b in live)
             {
                 if (b.isEnabled && !b.started)
@@ -61,7 +63,7 @@ namespace UnityEngine
             {
                 if (b.isEnabled && b.started) Call(b, "Update");
             }
-            foreach (Coroutine routine in running.ToArray())
+            foreach (Coroutine routine in resumable)
             {
                 if (!routine.done && routine.Ready()) routine.Advance();
             }
