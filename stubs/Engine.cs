@@ -38,7 +38,6 @@ namespace UnityEngine
 
         public static void RunFrame(float realStep)
         {
-            Time.frameCount++;
             Time.unscaledDeltaTime = realStep;
             Time.deltaTime = realStep * Time.timeScale;
             Time.now += Time.deltaTime;
@@ -236,11 +235,9 @@ namespace UnityEngine
         internal static double now, realNow;
 
         public static float time => (float)now;
-        public static float realtimeSinceStartup => (float)realNow;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction
@@ -311,7 +308,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception

@@ -56,7 +56,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero => default;
         public static Vector3 one => new Vector3(1f, 1f, 1f);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -113,7 +112,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
         public static Color red => new Color(1f, 0f, 0f);
     }
 
@@ -123,7 +121,6 @@ namespace UnityEngine
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
@@ -140,8 +137,6 @@ namespace UnityEngine
         /// An int from min up to but not including max; min when the range is empty.
         /// </summary>
         public static int Range(int min, int max) => max > min ? source.Next(min, max) : min;
-
-        public static float Range(float min, float max) => min + (float)source.NextDouble() * (max - min);
 
         public static Vector2 insideUnitCircle
         {

@@ -13,7 +13,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get => parentRef; set => SetParent(value); }
+        public Transform parent => parentRef;
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
