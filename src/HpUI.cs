@@ -39,8 +39,9 @@ public class HpUI : MonoBehaviour
 
         currentHp = clamped;
         hpImage.sprite = hpSprites[currentHp];
-        // OnHpZero fires at most once per instance; nothing here clears hpZeroTriggered, so even
-        // after ResetHp a later zero raises no event.
+        // OnHpZero fires once each time health reaches zero; health above zero (as after ResetHp)
+        // arms it again.
+        if (currentHp > 0) hpZeroTriggered = false;
         if (currentHp == 0 && !hpZeroTriggered)
         {
             hpZeroTriggered = true;

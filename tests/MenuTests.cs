@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -66,6 +67,8 @@ public class MenuTests : Play
         Assert.NotNull(Find("ResultPanel"));
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Get<Button>("StopButton").interactable);
+        Run("call Hp HpUI.ResetHp", "call Hp HpUI.ReduceHp 3");
+        Assert.Equal(2, Log.Count(l => l == "[HpUI] OnHpZero invoked!"));
         Run("click ResultSettingsButton", "click ResultSettingsCloseButton", "click ReplayButton");
         Assert.Equal("Hp3", SpriteOf("Hp"));
         Assert.Null(Find("ResultPanel"));
