@@ -69,11 +69,11 @@ public class SweatUI : MonoBehaviour
             case 0:
                 sweatImage.sprite = noSweat; break;
             case 1:
-                if (sweatImage.sprite != heavySweat && sweatImage != lightSweat)
+                if (sweatImage.sprite != heavySweat && sweatImage.sprite != lightSweat)
                     AudioManager.Instance.PlaySFX("喘气1", 1f);
                 sweatImage.sprite = lightSweat; break;
             case 2:
-                if (sweatImage.sprite != extremeSweat && sweatImage != heavySweat)
+                if (sweatImage.sprite != extremeSweat && sweatImage.sprite != heavySweat)
                     AudioManager.Instance.PlaySFX("喘气2", 1f);
                 sweatImage.sprite = heavySweat; break;
             case 3:
