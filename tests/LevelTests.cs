@@ -53,6 +53,13 @@ public class LevelTests : Play
         Assert.Contains("[CameraShake] shake HitShake", Log);
         Assert.Equal(0f, Get<Image>("FlashImage").color.g);
         Assert.Equal("Score: 10", Text("Score"));
+
+        // The first mood asked for is shown whichever it is, the enum's first (Angry) included.
+        for (int i = 0; i < 20; i++)
+        {
+            Run("scene Level1");
+            Assert.NotEqual("", Text("TargetMood"));
+        }
     }
 
     [Fact]
