@@ -58,8 +58,8 @@ public class NPCManager : MonoSingleton<NPCManager>
     {
         for (int i = 0; i < npcs.Length; i++)
         {
-            NPCBehavior v = Instantiate(npcs[i], npcRoot).GetComponent<NPCBehavior>();
-            this.Npcs.Add(v);
+            NPCBehavior npc = Instantiate(npcs[i], npcRoot).GetComponent<NPCBehavior>();
+            this.Npcs.Add(npc);
         }
     }
 
